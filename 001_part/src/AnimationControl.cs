@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class AnimationControl : MonoBehaviour {
+
+	// Use this for initialization
+    public string[] animNames;
+    public float speed;
+	void Start () {
+        foreach (string tmp in animNames)
+        {
+            // Each name must match a clip on this object's Animation, or this throws.
+            animation[tmp].speed = speed;
+        }
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Empty class with no members; instances carry no state.
+/// </summary>
+internal class Placeholder
+{
+	public Placeholder()
+	{
+	}
+}
