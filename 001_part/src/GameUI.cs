@@ -332,6 +332,7 @@ public class GameUI : MonoBehaviour
 		AudioManager.instance.Mute(oldMute);
 		pauseAnim.SetActiveRecursively(false);
 		Time.timeScale=1;
+		Instantiate(Resources.Load("Tutorial",typeof(GameObject)));
 	}
 	
 	private void Roam()

@@ -32,6 +32,7 @@ public class LevelSettings : MonoBehaviour {
 		stars = GetComponentsInChildren<Star>().Length;
 		Game.instance.totalStar = stars;
 		Game.instance.deadline = deadline;
+		Game.instance.totalTime = time;
 
 
         RenderSettings.ambientLight = Color.white;

@@ -135,6 +135,14 @@ public class Node : MonoBehaviour
 		cc.smooth = cc.smooth2;
 		if (myRigidbody)
 			myRigidbody.isKinematic = true;
+		// A faint copy of the node and its links stays where the drag began.
+		if (!ghostNode && cc.ghostNode) {
+			ghostNode = (GhostNode)Instantiate(cc.ghostNode, myTransform.position, Quaternion.identity);
+			if (link1)
+				ghostNode.prevNode = link1.node1;
+			if (link2)
+				ghostNode.nextNode = link2.node2;
+		}
 	}
 
 	public bool IsDragging () {

@@ -142,6 +142,9 @@ public class StarSpawner : MonoBehaviour {
 			case StarShape.Circle:
 				SampleCircle();
 				break;
+			case StarShape.Line:
+				SampleLine();
+				break;
 			default:
 				SampleParabole();
 				break;

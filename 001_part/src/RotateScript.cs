@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class RotateCross : MonoBehaviour {
+public class RotateScript : MonoBehaviour {
 
 	public float speed = 30;
 	public Vector3 dir = Vector3.forward;
