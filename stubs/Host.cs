@@ -19,6 +19,7 @@ namespace UnityEngine
 			Engine.pendingWake.Clear();
 			Engine.coroutines.Clear();
 			Engine.destroyQueue.Clear();
+			Engine.errors.Clear();
 			scenes.Clear();
 			Resources.assets.Clear();
 			PlayerPrefs.ints.Clear();
@@ -42,6 +43,13 @@ namespace UnityEngine
 		{
 			scenes[index] = scenes[name] = new KeyValuePair<int, Action>(index, build);
 		}
+
+		/// <summary>Every object in the scene now, active or not.</summary>
+		public static List<GameObject> Objects() { return Engine.Live(); }
+
+		/// <summary>The exceptions the game's scripts threw (each was logged and the frame went on).</summary>
+		public static List<Exception> Errors() { return Engine.errors; }
+
 
 		public static void RegisterAsset(string path, Object asset) { Resources.assets[path] = asset; }
 
@@ -169,6 +177,7 @@ namespace UnityEngine
 		/// <summary>The physics engine's report of a contact between two objects, sent to both.</summary>
 		public static void Collide(GameObject a, GameObject b, string message = "OnCollisionEnter")
 		{
+			if (!a.active || !b.active) return;
 			if (a.collider && b.collider && Physics.IsIgnored(a.collider, b.collider)) return;
 			a.SendMessage(message, new Collision(b), SendMessageOptions.DontRequireReceiver);
 			b.SendMessage(message, new Collision(a), SendMessageOptions.DontRequireReceiver);
@@ -177,6 +186,7 @@ namespace UnityEngine
 		/// <summary>An object entering (or leaving) a trigger: both sides hear of the other's collider.</summary>
 		public static void Trigger(GameObject mover, GameObject trigger, string message = "OnTriggerEnter")
 		{
+			if (!mover.active || !trigger.active) return;
 			trigger.SendMessage(message, mover.collider, SendMessageOptions.DontRequireReceiver);
 			mover.SendMessage(message, trigger.collider, SendMessageOptions.DontRequireReceiver);
 		}

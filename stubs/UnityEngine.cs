@@ -63,7 +63,11 @@ namespace UnityEngine
 		}
 		public void SetActiveRecursively(bool state)
 		{
-			foreach (Transform t in transform.AllBelow()) Engine.SetActive(t.gameObject, state);
+			List<GameObject> changed = new List<GameObject>();
+			foreach (Transform t in transform.AllBelow())
+				if (t.gameObject.activeSelf != state && !t.gameObject.destroyed) { t.gameObject.activeSelf = state; changed.Add(t.gameObject); }
+			foreach (GameObject go in changed)
+				if (go.activeSelf == state) { go.activeSelf = !state; Engine.SetActive(go, state); }
 		}
 		public bool CompareTag(string t) { return tag == t; }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
@@ -295,9 +299,17 @@ namespace UnityEngine
 			object[] args = m.GetParameters().Length == 0 ? null : new object[] { arg };
 			object result;
 			try { result = m.Invoke(c, args); }
-			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
+			catch (TargetInvocationException e) { Error(e.InnerException); return true; }
 			if (result is IEnumerator routine) StartCoroutine(mb, routine);
 			return true;
+		}
+
+		/// <summary>As in Unity, a script's exception is logged and the frame goes on.</summary>
+		internal static readonly List<Exception> errors = new List<Exception>();
+		static void Error(Exception e)
+		{
+			errors.Add(e);
+			Debug.Log("Exception: " + e);
 		}
 
 		internal static bool Send(GameObject go, string name, object arg)
@@ -338,7 +350,7 @@ namespace UnityEngine
 			if (go.activeSelf == state || go.destroyed) return;
 			go.activeSelf = state;
 			if (go.prefab || pendingWake.Contains(go)) return;
-			if (state && !go.awake) { WakeObject(go); return; }
+			if (!go.awake) { if (state) WakeObject(go); return; }
 			foreach (Component c in go.components.ToArray())
 				if (c is Behaviour b && b.enabled) Call(c, state ? "OnEnable" : "OnDisable");
 			if (!state) coroutines.RemoveAll(r => r.owner.gameObject == go);
@@ -359,7 +371,10 @@ namespace UnityEngine
 			while (!co.done)
 			{
 				IEnumerator top = co.stack.Peek();
-				if (!top.MoveNext())
+				bool more;
+				try { more = top.MoveNext(); }
+				catch (Exception e) { Error(e); co.done = true; coroutines.Remove(co); return; }
+				if (!more)
 				{
 					co.stack.Pop();
 					if (co.stack.Count == 0) { co.done = true; coroutines.Remove(co); }
