@@ -14,7 +14,11 @@ namespace UnityEngine
 		/// <summary>Forgets every object, scene, asset, preference and setting.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in Engine.Live()) go.destroyed = true;
+			foreach (GameObject go in Engine.Live())
+			{
+				go.destroyed = true;
+				foreach (Component c in go.components) c.destroyed = true;
+			}
 			Engine.objects.Clear();
 			Engine.pendingWake.Clear();
 			Engine.coroutines.Clear();

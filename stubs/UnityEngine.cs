@@ -452,9 +452,9 @@ namespace UnityEngine
 			bool wasPrefab = buildingPrefab;
 			buildingPrefab = false;
 			buildingScene++;
-			GameObject copy = CloneTree(src, null, map);
-			buildingScene--;
-			buildingPrefab = wasPrefab;
+			GameObject copy;
+			try { copy = CloneTree(src, null, map); }
+			finally { buildingScene--; buildingPrefab = wasPrefab; }
 			foreach (KeyValuePair<Object, Object> pair in map)
 				if (pair.Key is Component c && !(c is Transform)) CopyFields(c, (Component)pair.Value, map);
 			copy.name = src.name + "(Clone)";
