@@ -186,7 +186,7 @@ public static class Scenes
 		GameObject set = Obj("UISet", root);
 		ui.UISet = set;
 		ui.pauseBtn = Button("PauseBtn", set, root, "Pause", 1.8f, 1.2f);
-		ui.restartBtn = Button("RestartBtn", set, root, "Restart", 1.3f, 1.2f);
+		ui.restartBtn = Button("RestartBtn", set, root, "RestartFromCheckpoint", 1.3f, 1.2f);
 		ui.skipBtn = Button("SkipBtn", set, root, "Skip", 0.8f, 1.2f);
 		ui.roamBtn = Button("RoamBtn", set, root, "Roam", -1.8f, 1.2f);
 		ui.uiHP = new[] { Sprite("HP1", set, -1.3f, 1.2f), Sprite("HP2", set, -1.1f, 1.2f), Sprite("HP3", set, -0.9f, 1.2f) };
@@ -199,7 +199,6 @@ public static class Scenes
 		pa.soundBtn = Button("Sound", pause, pause, "ToggleSound", -0.6f, -0.6f).GetComponent<tk2dSprite>();
 		Button("Resume", pause, pause, "Resume", 0, 0.3f);
 		Button("Restart", pause, pause, "Restart", -0.6f, 0);
-		Button("Checkpoint", pause, root, "RestartFromCheckpoint", 0, 0);
 		Button("Exit", pause, pause, "Exit", 0.6f, 0);
 		Button("Help", pause, root, "Help", 0.6f, -0.6f);
 		ui.pauseAnim = pause;
