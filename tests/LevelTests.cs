@@ -76,6 +76,7 @@ public class LevelTests
 		Assert.Equal("hp02", GameUI.instance.uiHP[2].spriteName);
 		Assert.Equal(Color.red, ball.spr.color);
 		Assert.True(ball.rigidbody.velocity.y > 4);
+		ball.rigidbody.isKinematic = true;
 		Host.Trigger(ball.gameObject, enemy);
 		Assert.Equal(2, ball.hp);
 		Contacts.Run(0.9f);
