@@ -85,6 +85,7 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			Component c = (Component)Activator.CreateInstance(type);
+			Engine.SerializedDefaults(c);
 			AttachComponent(c);
 			if (awake) Engine.Wake(c);
 			return c;
@@ -484,6 +485,15 @@ namespace UnityEngine
 			}
 			foreach (Transform child in src.transform.children) CloneTree(child.gameObject, copy.transform, map);
 			return copy;
+		}
+
+		/// <summary>As Unity's serialization does, a serialized array field starts empty, not null.</summary>
+		internal static void SerializedDefaults(Component c)
+		{
+			for (Type t = c.GetType(); t.Assembly != typeof(Engine).Assembly; t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (f.FieldType.IsArray && f.GetValue(c) == null && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null))
+						f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
 		}
 
 		static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
