@@ -503,7 +503,7 @@ namespace UnityEngine
 				bool engineType = t.Assembly == typeof(Engine).Assembly;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsNotSerialized) continue;
+					if (f.IsDefined(typeof(NonSerializedAttribute))) continue;
 					if (!engineType && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
 					f.SetValue(to, Remap(f.GetValue(from), map));
 				}

@@ -43,6 +43,27 @@ public class LevelTests
 		Assert.False(Ball.instance.rigidbody.isKinematic);
 	}
 
+	[Fact] // Job 4: a node follows a touch as it follows the mouse, and kicks the ball on release
+	public void ANodeFollowsATouchAndKicksOnRelease()
+	{
+		Play.Level(1);
+		Node mid = Play.Node("Node1");
+		Vector3 s = Host.ScreenPoint(mid.transform.position), to = s;
+		Host.SetTouches(new Touch { fingerId = 1, position = s, phase = TouchPhase.Began });
+		Contacts.Step();
+		for (int i = 0; i < 20; i++)
+		{
+			to = Host.ScreenPoint(new Vector3(0, -0.45f, 0));
+			Host.SetTouches(new Touch { fingerId = 1, position = to, phase = TouchPhase.Moved });
+			Contacts.Step();
+		}
+		Assert.InRange(mid.transform.position.y, -0.5f, -0.4f);
+		Host.SetTouches(new Touch { fingerId = 1, position = to, phase = TouchPhase.Ended });
+		Contacts.Step();
+		Host.SetTouches();
+		Assert.True(Ball.instance.rigidbody.velocity.y > 5);
+	}
+
 	[Fact] // Node: the drag stays within maxTranslation and the kick never pulls the ball toward the node
 	public void DragIsClampedAndTheKickOnlyPushesAway()
 	{

@@ -23,13 +23,16 @@ public class UiTests
 		Assert.False(ui.pauseAnim.active);
 
 		Play.Click(ui.pauseBtn.gameObject);
-		Play.Click(ui.pauseAnim.transform.Find("Sound").gameObject);
 		Play.Click(ui.pauseAnim.transform.Find("Exit").gameObject);
 		Assert.Equal(1, Time.timeScale);
-		Assert.Equal(1, AudioListener.volume);
 		Play.Until(() => Application.loadedLevel == Scenes.LevelSelection);
 		Contacts.Run(0.1f);
 		Assert.Equal(1, LevelSelect.instance.curPage);
+		// The sound setting was saved: the menu applies it.
+		AudioListener.volume = 1;
+		Play.Load(Scenes.Menu);
+		Contacts.Run(4);
+		Assert.Equal(0, AudioListener.volume);
 	}
 
 	[Fact] // Job 6: restart, and restart from the checkpoint
