@@ -285,7 +285,7 @@ public static class Scenes
 		return lc;
 	}
 
-	static void MenuScene()
+	public static void MenuScene()
 	{
 		MainCamera(2);
 		// The first scene holds the game manager, which then lives across every scene.
@@ -305,7 +305,7 @@ public static class Scenes
 		menu.menu = ui;
 	}
 
-	static void LevelSelectScene()
+	public static void LevelSelectScene()
 	{
 		MainCamera(1.6f);
 		Add<ResourceManager>(Obj("ResourceManager"));
@@ -411,7 +411,7 @@ public static class Scenes
 		t.pos = new[] { new Vector3(0, 0.15f, 0), new Vector3(0, 0.15f, 0), new Vector3(0, 0.15f, 0) };
 	}
 
-	static void TitleScene()
+	public static void TitleScene()
 	{
 		MainCamera(2);
 		Title t = Add<Title>(Obj("Title"));
@@ -420,7 +420,7 @@ public static class Scenes
 		t.credit = Add<BoxCollider>(Obj("Credit", null, -1.5f, -1));
 	}
 
-	static void ArcadeScene()
+	public static void ArcadeScene()
 	{
 		MainCamera(3);
 		GameObject b = Obj("Ball", null, 0, -2);

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-public class ElementTests
+public class ElementTests : SceneTest
 {
 	[Fact] // Job 7: BounceNode kicks the ball away, once per squash
 	public void BounceNodeKicksTheBallAwayOncePerSquash()

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class GameTests
+public class GameTests : SceneTest
 {
 	[Fact] // Game: progress is saved and read back by a new game manager
 	public void ProgressIsSavedAndReadBack()

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-public class LevelTests
+public class LevelTests : SceneTest
 {
 	static Star[] Stars() { return Host.Objects().FindAll(o => o.GetComponent<Star>()).ConvertAll(o => o.GetComponent<Star>()).ToArray(); }
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-public class MenuTests
+public class MenuTests : SceneTest
 {
 	[Fact] // Job 1: main menu
 	public void MenuShowsAfterTheLogoOnceSavesSoundAndPlays()

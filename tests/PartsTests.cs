@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class PartsTests
+public class PartsTests : SceneTest
 {
 	[Fact] // Job 9: arcade mode
 	public void ArcadeSpawnsFasterFallingObjectsAndEndsWhenTheBallIsGone()

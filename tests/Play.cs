@@ -37,3 +37,9 @@ public static class Play
 		return go;
 	}
 }
+
+/// <summary>Each test fails too when a game script threw while it ran (Unity would log it and go on).</summary>
+public abstract class SceneTest : IDisposable
+{
+	public void Dispose() { Xunit.Assert.Empty(Host.Errors()); }
+}

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-public class TutorialTests
+public class TutorialTests : SceneTest
 {
 	[Fact] // Job 8: NewTutorial guides the first level
 	public void NewTutorialWelcomesTipsSaysOopsOnAnEarlyReleaseAndRetries()

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-public class UiTests
+public class UiTests : SceneTest
 {
 	[Fact] // Job 6: in-game UI, pause and resume, sound, exit
 	public void PauseFreezesAndMutesResumeRestoresAndExitGoesToTheLevelSelect()
