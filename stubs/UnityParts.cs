@@ -185,7 +185,6 @@ namespace UnityEngine
 		public Collision(GameObject other) { gameObject = other; }
 		public Rigidbody rigidbody { get { return gameObject.rigidbody; } }
 		public Collider collider { get { return gameObject.collider; } }
-		public Transform transform { get { return gameObject.transform; } }
 	}
 
 	public static class Physics
@@ -228,7 +227,6 @@ namespace UnityEngine
 		public readonly List<AudioClip> played = new List<AudioClip>();
 		public void Play() { isPlaying = true; played.Add(clip); }
 		public void Pause() { isPlaying = false; }
-		public void Stop() { isPlaying = false; }
 		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1); }
 		public void PlayOneShot(AudioClip c, float volumeScale) { played.Add(c); }
 	}
@@ -287,7 +285,6 @@ namespace UnityEngine
 	public class GUITexture : Behaviour
 	{
 		public Color color = Color.white;
-		public Texture2D texture;
 	}
 
 	public static class RenderSettings
@@ -346,7 +343,6 @@ namespace UnityEngine
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return ints.TryGetValue(key, out int v) ? v : defaultValue; }
 		public static void SetInt(string key, int value) { ints[key] = value; }
-		public static bool HasKey(string key) { return ints.ContainsKey(key); }
 	}
 
 	public static class GUI
