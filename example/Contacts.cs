@@ -29,6 +29,12 @@ public static class Contacts
 		for (float t = 0; t < seconds - 1e-4f; t += 0.02f) Step();
 	}
 
+	/// <summary>Frames until done answers true, for at most the given seconds.</summary>
+	public static void Until(System.Func<bool> done, float seconds = 3)
+	{
+		for (float t = 0; t < seconds && !done(); t += 0.02f) Step();
+	}
+
 	public static void Report()
 	{
 		Ball ball = Ball.instance;

@@ -30,11 +30,6 @@ public static class Program
 		return parts.Length == 1 ? go : go.transform.Find(parts[1]).gameObject;
 	}
 
-	static void RunUntil(Func<bool> done, float seconds)
-	{
-		for (float t = 0; t < seconds && !done(); t += 0.02f) Contacts.Step();
-	}
-
 	public static int Main()
 	{
 		Debug.log = line => Console.WriteLine("  log: " + line);
@@ -43,7 +38,7 @@ public static class Program
 		Say("Menu shown: " + Find("MenuUI").active + ", sound " + (AudioManager.instance.mute ? "off" : "on") + ", news button shown: " + Find("MenuUI/NewsBtn").active);
 
 		Host.Click(Find("MenuUI/PlayBtn").transform.position);
-		RunUntil(() => Application.loadedLevel == Scenes.LevelSelection, 2);
+		Contacts.Until(() => Application.loadedLevel == Scenes.LevelSelection, 2);
 		Contacts.Run(0.6f);
 		LevelButton[] buttons = LevelSelect.instance.GetComponentsInChildren<LevelButton>();
 		int unlocked = Array.FindAll(buttons, b => !b._locked).Length;
@@ -56,7 +51,7 @@ public static class Program
 		Say("OK: the store was asked for " + string.Join(",", AppStore.requests) + " and answered unpaid; unlocked up to level " + (Game.instance.unlockedLevel + 1) + ", popup open: " + (bool)popup);
 
 		Host.Click(buttons[0].transform.position);
-		RunUntil(() => Application.loadedLevel == Scenes.FirstLevel, 2);
+		Contacts.Until(() => Application.loadedLevel == Scenes.FirstLevel, 2);
 		Contacts.Run(0.6f);
 		Say("Level " + (Game.instance.level + 1) + " loaded (scene " + Application.loadedLevel + "): " + Game.instance.totalStar + " stars, time limit " + Game.instance.totalTime + " s, deadline " + Game.instance.deadline);
 
@@ -70,7 +65,7 @@ public static class Program
 		Drag(mid, origin + new Vector3(0, -0.45f, 0));
 		Rigidbody ball = Ball.instance.rigidbody;
 		Say("Node1 dragged down and released: ghost left at " + GameObject.Find("GhostNode(Clone)").transform.position + ", ball kicked at " + ball.velocity);
-		RunUntil(() => Game.instance.cpPriority >= 0, 1.5f);
+		Contacts.Until(() => Game.instance.cpPriority >= 0, 1.5f);
 		Say("Star counted: " + GameUI.instance.uiStar.text + " of " + Game.instance.totalStar);
 		Say("Checkpoint saved: " + Game.instance.GetCheckpointName() + " with " + Game.instance.GetCheckpointStar() + " star(s), tip shown: " + (bool)GameObject.Find("CheckpointTip(Clone)"));
 		Contacts.Run(1.5f);
@@ -79,9 +74,9 @@ public static class Program
 		Drag(mid, origin + new Vector3(0.3f, -0.35f, 0));
 		Say("Node1 dragged right and released: ball kicked at " + Ball.instance.rigidbody.velocity);
 		Ball first = Ball.instance;
-		RunUntil(() => !first, 3);
+		Contacts.Until(() => !first, 3);
 		Say("Ball fell below the deadline and exploded: " + !first);
-		RunUntil(() => Ball.instance != first && Ball.instance, 3);
+		Contacts.Until(() => Ball.instance != first && Ball.instance, 3);
 		Contacts.Step();
 		Say("Ball respawned at " + Ball.instance.transform.position + " on " + Game.instance.GetCheckpointName() + " with " + GameUI.instance.uiStar.text + " star(s)");
 		Contacts.Run(2.5f);
@@ -89,14 +84,14 @@ public static class Program
 
 		Drag(mid, origin + new Vector3(-0.3f, -0.35f, 0));
 		Say("Node1 dragged left and released: ball kicked at " + Ball.instance.rigidbody.velocity);
-		RunUntil(() => GameObject.Find("LevelClear"), 3);
+		Contacts.Until(() => GameObject.Find("LevelClear"), 3);
 		LevelClear lc = GameObject.Find("LevelClear").GetComponent<LevelClear>();
 		Say("Victory link touched at " + Ball.instance.transform.position + ": level 2 unlocked: " + (Game.instance.unlockedLevel == 1));
 		Contacts.Run(8);
 		Say("Results: stars " + lc.stStar.text + ", hurts " + lc.stHurt.text + ", time " + lc.stTime.text + ", score " + lc.stScore.text + ", rank " + lc.rankText.spriteName + ", new high score: " + lc.highScore.active);
 
 		Host.Click(lc.continueButton.transform.position);
-		RunUntil(() => Application.loadedLevel == Scenes.FirstLevel + 1, 2);
+		Contacts.Until(() => Application.loadedLevel == Scenes.FirstLevel + 1, 2);
 		Contacts.Run(0.6f);
 		Say("Continue: level " + (Game.instance.level + 1) + " loaded (scene " + Application.loadedLevel + ")");
 		Say(Host.Errors().Count + " script errors");

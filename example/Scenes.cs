@@ -331,7 +331,7 @@ public static class Scenes
 		ls.menu = Button("Back", null, uiObj, "Exit", -2.1f, -1.3f).collider;
 	}
 
-	static Node NodeAt(GameObject level, string name, float x, float y, Node.NodeType type = Node.NodeType.Normal)
+	public static Node NodeAt(GameObject level, string name, float x, float y, Node.NodeType type = Node.NodeType.Normal)
 	{
 		GameObject go = Obj(name, level, x, y);
 		Rigidbody rb = Add<Rigidbody>(go);
@@ -406,8 +406,12 @@ public static class Scenes
 		// cols[0] is where node0 must be dragged; cols[3] is the OK spot under a centre tip.
 		t.cols = new Collider[4];
 		float[] y = { -0.45f, 0.6f, 0.8f, -1 };
-		for (int i = 0; i < 4; i++) Add<BoxCollider>(Obj("Col" + i, go, 0, y[i])).size = new Vector3(0.3f, 0.3f, 1);
-		for (int i = 0; i < 4; i++) t.cols[i] = go.transform.Find("Col" + i).collider;
+		for (int i = 0; i < 4; i++)
+		{
+			BoxCollider c = Add<BoxCollider>(Obj("Col" + i, go, 0, y[i]));
+			c.size = new Vector3(0.3f, 0.3f, 1);
+			t.cols[i] = c;
+		}
 		t.pos = new[] { new Vector3(0, 0.15f, 0), new Vector3(0, 0.15f, 0), new Vector3(0, 0.15f, 0) };
 	}
 

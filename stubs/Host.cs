@@ -54,7 +54,6 @@ namespace UnityEngine
 		/// <summary>The exceptions the game's scripts threw (each was logged and the frame went on).</summary>
 		public static List<Exception> Errors() { return Engine.errors; }
 
-
 		public static void RegisterAsset(string path, Object asset) { Resources.assets[path] = asset; }
 
 		/// <summary>Builds an inert prefab: its objects stay out of the scene until instantiated.</summary>
@@ -70,7 +69,7 @@ namespace UnityEngine
 		{
 			KeyValuePair<int, Action> scene = scenes[level];
 			foreach (GameObject go in Engine.Live())
-				if (!go.keep && (go.transform.parent == null || !Root(go).keep)) Engine.DestroyNow(go);
+				if (!Root(go).keep) Engine.DestroyNow(go);
 			Engine.objects.RemoveAll(o => o.destroyed);
 			Engine.buildingScene++;
 			try { scene.Value(); }
@@ -126,12 +125,6 @@ namespace UnityEngine
 				LoadScene(level);
 				if (op != null) op.isDone = true;
 			}
-		}
-
-		/// <summary>Runs frames of dt until seconds of real time have passed.</summary>
-		public static void Run(float seconds, float dt = 0.02f)
-		{
-			for (float t = 0; t < seconds - 1e-4f; t += dt) Step(dt);
 		}
 
 		static void StartAll()

@@ -338,11 +338,7 @@ namespace UnityEngine
 		{
 			List<GameObject> list = new List<GameObject>(pendingWake);
 			pendingWake.Clear();
-			foreach (GameObject go in list)
-			{
-				go.awake = false;
-				WakeObject(go);
-			}
+			foreach (GameObject go in list) WakeObject(go);
 		}
 
 		internal static void SetActive(GameObject go, bool state)
@@ -365,7 +361,7 @@ namespace UnityEngine
 			return co;
 		}
 
-		/// <summary>Runs a coroutine up to its next wait; false while it still waits.</summary>
+		/// <summary>Runs a coroutine up to its next wait, or to its end.</summary>
 		static void Advance(Coroutine co)
 		{
 			while (!co.done)
@@ -460,9 +456,8 @@ namespace UnityEngine
 			copy.name = src.name + "(Clone)";
 			copy.transform.position = pos ?? src.transform.position;
 			copy.transform.rotation = rot ?? src.transform.rotation;
-			copy.transform.localScale = src.transform.localScale;
 			if (buildingScene == 0)
-				foreach (Transform t in copy.transform.AllBelow()) { pendingWake.Remove(t.gameObject); t.gameObject.awake = false; WakeObject(t.gameObject); }
+				foreach (Transform t in copy.transform.AllBelow()) { pendingWake.Remove(t.gameObject); WakeObject(t.gameObject); }
 			return map[original];
 		}
 
@@ -519,7 +514,7 @@ namespace UnityEngine
 				for (int i = 0; i < a.Length; i++) n.SetValue(Remap(a.GetValue(i), map), i);
 				return n;
 			}
-			if (v is IList list && v.GetType().IsGenericType && !(v is Array))
+			if (v is IList list && v.GetType().IsGenericType)
 			{
 				IList n = (IList)Activator.CreateInstance(v.GetType());
 				foreach (object e in list) n.Add(Remap(e, map));

@@ -164,13 +164,7 @@ public class ElementTests : SceneTest
 
 	static Node AddNode(string name, float x, float y, Node.NodeType type, GameObject parent = null)
 	{
-		GameObject go = Scenes.Obj(name, parent ?? Play.Any("Level"), x, y);
-		Rigidbody rb = go.AddComponent<Rigidbody>();
-		rb.useGravity = false;
-		rb.drag = 100;
-		go.AddComponent<SphereCollider>().radius = 0.1f;
-		Node n = go.AddComponent<Node>();
-		n.nodeType = type;
+		Node n = Scenes.NodeAt(parent ?? Play.Any("Level"), name, x, y, type);
 		NodeControl.instance.RegisterNode(n);
 		return n;
 	}

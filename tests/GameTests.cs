@@ -48,7 +48,7 @@ public class GameTests : SceneTest
 		Game.instance.cpPriority = 1;
 		Game.instance.Continue();
 		Assert.True(Game.instance.transitioning);
-		Play.Until(() => Application.loadedLevel == Scenes.Completion);
+		Contacts.Until(() => Application.loadedLevel == Scenes.Completion);
 		Assert.Equal(-1, Game.instance.cpPriority);
 		Assert.False(Game.instance.transitioning);
 		Assert.Empty(Game.instance.starsOnCheckpoint);

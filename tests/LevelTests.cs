@@ -18,7 +18,7 @@ public class LevelTests : SceneTest
 		GameObject ghost = GameObject.Find("GhostNode(Clone)");
 		Assert.Equal(Vector3.zero, ghost.transform.position);
 		Assert.Equal(2, ghost.GetComponentsInChildren<tk2dSprite>().Length - 1);
-		Play.Until(() => Game.instance.cpPriority >= 0);
+		Contacts.Until(() => Game.instance.cpPriority >= 0);
 		Assert.Equal("1", GameUI.instance.uiStar.text);
 		Assert.Equal("Checkpoint1", Game.instance.GetCheckpointName());
 		Assert.True(GameObject.Find("CheckpointTip(Clone)"));
@@ -33,7 +33,7 @@ public class LevelTests : SceneTest
 		ball.transform.position = new Vector3(0, -3.5f, 0);
 		Contacts.Step();
 		Assert.False(ball);
-		Play.Until(() => Ball.instance && Ball.instance.gameObject != ball);
+		Contacts.Until(() => Ball.instance && Ball.instance.gameObject != ball);
 		Assert.Equal(new Vector3(0, 1.3f, 0), Ball.instance.transform.position);
 		Assert.True(Ball.instance.rigidbody.isKinematic);
 		Assert.Equal("1", GameUI.instance.uiStar.text);
@@ -108,7 +108,7 @@ public class LevelTests : SceneTest
 		Contacts.Step();
 		Assert.False(ball);
 		Assert.True(Game.instance.transitioning);
-		Play.Until(() => Ball.instance && !Game.instance.transitioning);
+		Contacts.Until(() => Ball.instance && !Game.instance.transitioning);
 		Assert.Equal(Scenes.FirstLevel + 1, Application.loadedLevel);
 		Assert.Equal(3, Ball.instance.hp);
 	}
@@ -156,7 +156,7 @@ public class LevelTests : SceneTest
 		Assert.Equal(2, Game.instance.GetRank(1));
 		Assert.Equal(7900, Game.instance.GetTotalScore());
 		Play.Click(lc.continueButton);
-		Play.Until(() => Application.loadedLevel == Scenes.FirstLevel + 2);
+		Contacts.Until(() => Application.loadedLevel == Scenes.FirstLevel + 2);
 		Assert.Equal(2, Game.instance.level);
 	}
 
@@ -168,14 +168,14 @@ public class LevelTests : SceneTest
 		Contacts.Run(8);
 		Ball first = Ball.instance;
 		Play.Click(lc.replayButton);
-		Play.Until(() => Ball.instance != first && !Game.instance.transitioning);
+		Contacts.Until(() => Ball.instance != first && !Game.instance.transitioning);
 		Assert.Equal(Scenes.FirstLevel + 11, Application.loadedLevel);
 		Contacts.Run(0.1f);
 		lc = Victory();
 		Contacts.Run(8);
 		Assert.False(lc.highScore.active);
 		Play.Click(lc.menuButton);
-		Play.Until(() => Application.loadedLevel == Scenes.LevelSelection);
+		Contacts.Until(() => Application.loadedLevel == Scenes.LevelSelection);
 		Contacts.Run(0.1f);
 		Assert.Equal(1, LevelSelect.instance.curPage);
 	}

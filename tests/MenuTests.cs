@@ -26,7 +26,7 @@ public class MenuTests : SceneTest
 		Assert.True(Play.Any("MenuUI").active);
 		Assert.Equal(0, AudioListener.volume);
 		Play.Click(Play.Any("PlayBtn"));
-		Play.Until(() => Application.loadedLevel == Scenes.LevelSelection);
+		Contacts.Until(() => Application.loadedLevel == Scenes.LevelSelection);
 		Assert.Equal(Scenes.LevelSelection, Application.loadedLevel);
 	}
 
@@ -72,7 +72,7 @@ public class MenuTests : SceneTest
 		Assert.Equal(0, Game.instance.unlockedLevel);
 
 		Play.Click(buttons[0].gameObject);
-		Play.Until(() => Application.loadedLevel == Scenes.FirstLevel);
+		Contacts.Until(() => Application.loadedLevel == Scenes.FirstLevel);
 		Assert.Equal(0, Game.instance.level);
 	}
 
@@ -93,7 +93,7 @@ public class MenuTests : SceneTest
 		Assert.False(Play.Any("ArrowLeft").active);
 
 		Play.Click(Play.Any("Back"));
-		Play.Until(() => Application.loadedLevel == Scenes.Menu);
+		Contacts.Until(() => Application.loadedLevel == Scenes.Menu);
 		Assert.Equal(Scenes.Menu, Application.loadedLevel);
 	}
 
@@ -132,7 +132,7 @@ public class MenuTests : SceneTest
 		Scenes.Start();
 		Play.Load(Scenes.Completion);
 		Play.Click(Play.Any("Main Camera"));
-		Play.Until(() => Application.loadedLevel == Scenes.LevelSelection);
+		Contacts.Until(() => Application.loadedLevel == Scenes.LevelSelection);
 		Contacts.Run(0.1f);
 		Assert.Equal(4, LevelSelect.instance.curPage);
 	}

@@ -23,11 +23,6 @@ public static class Play
 
 	public static Node Node(string name) { return Any(name).GetComponent<Node>(); }
 
-	public static void Until(Func<bool> done, float seconds = 3)
-	{
-		for (float t = 0; t < seconds && !done(); t += 0.02f) Contacts.Step();
-	}
-
 	/// <summary>A new object with a trigger collider at a world point, for contacts.</summary>
 	public static GameObject Thing(string name, float x, float y, string tag = "Untagged")
 	{

@@ -25,7 +25,7 @@ public class UiTests : SceneTest
 		Play.Click(ui.pauseBtn.gameObject);
 		Play.Click(ui.pauseAnim.transform.Find("Exit").gameObject);
 		Assert.Equal(1, Time.timeScale);
-		Play.Until(() => Application.loadedLevel == Scenes.LevelSelection);
+		Contacts.Until(() => Application.loadedLevel == Scenes.LevelSelection);
 		Contacts.Run(0.1f);
 		Assert.Equal(1, LevelSelect.instance.curPage);
 		// The sound setting was saved: the menu applies it.
@@ -43,7 +43,7 @@ public class UiTests : SceneTest
 		Host.Trigger(first.gameObject, Play.Any("Checkpoint1"));
 		Play.Click(GameUI.instance.restartBtn.gameObject);
 		Assert.False(CameraControl.instance.enabled);
-		Play.Until(() => Ball.instance != first);
+		Contacts.Until(() => Ball.instance != first);
 		Assert.False(first);
 		Assert.Equal(new Vector3(0, 1.3f, 0), Ball.instance.transform.position);
 		Assert.True(CameraControl.instance.enabled);
@@ -53,7 +53,7 @@ public class UiTests : SceneTest
 		Play.Click(GameUI.instance.pauseAnim.transform.Find("Restart").gameObject);
 		Assert.Equal(1, Time.timeScale);
 		Assert.True(Game.instance.transitioning);
-		Play.Until(() => !Game.instance.transitioning);
+		Contacts.Until(() => !Game.instance.transitioning);
 		Assert.Equal(-1, Game.instance.cpPriority);
 		Assert.Equal(new Vector3(0, 0.15f, 0), Ball.instance.transform.position);
 	}
@@ -65,7 +65,7 @@ public class UiTests : SceneTest
 		Play.Click(GameUI.instance.skipBtn.gameObject);
 		Assert.Equal(2, Game.instance.remainSkips);
 		Assert.Equal(2, Game.instance.unlockedLevel);
-		Play.Until(() => Application.loadedLevel == Scenes.FirstLevel + 2);
+		Contacts.Until(() => Application.loadedLevel == Scenes.FirstLevel + 2);
 		Contacts.Run(0.6f);
 		Assert.Equal("2", GameUI.instance.uiSkips.text);
 

@@ -142,7 +142,6 @@ public class Game : MonoBehaviour {
 
 	public void Skip () {
 		remainSkips--;
-		Save();
 		UnlockNextLevel();
 		Continue();
 	}
