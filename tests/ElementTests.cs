@@ -104,13 +104,14 @@ public class ElementTests : SceneTest
 		Assert.Equal(z, cross.transform.rotation.eulerAngles.z);
 	}
 
-	[Fact] // Job 7: NPCControl patrols between its nodes and turns at its last waypoint
+	[Fact] // Job 7: NPCControl patrols through all its nodes and turns only at the first and last
 	public void NpcPatrolsAndTurnsAtTheLastWaypoint()
 	{
 		Play.Level(1);
 		GameObject path = Scenes.Obj("Path", null, 0, 3);
 		Scenes.Obj("B", path, 0.5f, 0).AddComponent<Node>();
 		Scenes.Obj("A", path, -0.5f, 0).AddComponent<Node>();
+		Scenes.Obj("C", path, 1.5f, 0).AddComponent<Node>();
 		GameObject npc = Scenes.Obj("NPC", path);
 		Scenes.Obj("Model", npc).AddComponent<Animation>();
 		NPCControl control = npc.AddComponent<NPCControl>();
@@ -121,11 +122,15 @@ public class ElementTests : SceneTest
 		Assert.Equal(0, npc.transform.position.x, 1);
 		Assert.Equal(1, control.d);
 		Contacts.Run(0.6f);
+		Assert.Equal(1, control.d);
+		Assert.Equal(2, control.wp);
+		Assert.True(npc.transform.localScale.x > 0);
+		Contacts.Run(1.1f);
 		Assert.Equal(-1, control.d);
-		Assert.Equal(0, control.wp);
+		Assert.Equal(1, control.wp);
 		Assert.True(npc.transform.localScale.x < 0);
-		Contacts.Run(0.5f);
-		Assert.InRange(npc.transform.position.x, -0.2f, 0.2f);
+		Contacts.Run(1.5f);
+		Assert.InRange(npc.transform.position.x, -0.3f, 0.1f);
 		Contacts.Run(0.6f);
 		Assert.Equal(1, control.d);
 		Assert.True(npc.transform.localScale.x > 0);
@@ -204,9 +209,12 @@ public class ElementTests : SceneTest
 		for (int i = 0; i < 4; i++)
 			for (int j = 0; j < 4; j++)
 				marks[i, j] = Scenes.Obj("M" + i + j, level, 3 * i, -3 * j);
+		// An object destroyed in play does not stop the switching of those after it in its cell.
+		GameObject gone = Scenes.Obj("Gone", level), after = Scenes.Obj("After", level);
 		CameraControl.instance.enabled = false;
 		Ball.instance.rigidbody.isKinematic = true;
 		GridManager.instance.LoadGrids();
+		Object.Destroy(gone);
 		int[][] cases = { new[] { 3, 3 }, new[] { 0, 1 }, new[] { 2, 0 }, new[] { 1, 2 }, new[] { 0, 0 } };
 		foreach (int[] cell in cases)
 		{
@@ -215,7 +223,10 @@ public class ElementTests : SceneTest
 			for (int i = 0; i < 4; i++)
 				for (int j = 0; j < 4; j++)
 					Assert.Equal(System.Math.Abs(i - cell[0]) <= 1 && System.Math.Abs(j - cell[1]) <= 1, marks[i, j].active);
+			Assert.Equal(marks[0, 0].active, after.active);
 		}
+		GridManager.instance.EnableAllGrids(false);
+		Assert.False(after.active);
 	}
 
 	[Fact] // Job 7: Region switches its objects on when the ball comes near and off when it leaves

@@ -101,6 +101,7 @@ public class LevelTests : SceneTest
 		Host.Trigger(ball.gameObject, enemy);
 		Assert.Equal(2, ball.hp);
 		Contacts.Run(0.9f);
+		Assert.Equal(Color.white, ball.spr.color);
 		Host.Trigger(ball.gameObject, enemy);
 		Assert.Equal(1, ball.hp);
 		Contacts.Run(0.9f);

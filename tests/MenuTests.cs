@@ -131,6 +131,7 @@ public class MenuTests : SceneTest
 	{
 		Scenes.Start();
 		Play.Load(Scenes.Completion);
+		FadeControl.instance.loading = null; // optional, as FadeControl's own checks allow
 		Play.Click(Play.Any("Main Camera"));
 		Contacts.Until(() => Application.loadedLevel == Scenes.LevelSelection);
 		Contacts.Run(0.1f);

@@ -16,7 +16,7 @@ public class PartsTests : SceneTest
 		Assert.Equal(y - first.speed, first.transform.position.y, 1);
 		Contacts.Run(20);
 		Translate[] rocks = Host.Objects().Select(o => o.GetComponent<Translate>()).Where(t => t).ToArray();
-		Assert.True(rocks.Length > 5);
+		Assert.True(rocks.Length > 25); // waits shrink from 0.8 s
 		Assert.True(rocks.Last().speed > first.speed + 0.3f);
 		Assert.DoesNotContain("Game Over", GUI.labels);
 

@@ -32,6 +32,42 @@ public class TutorialTests : SceneTest
 		Host.SetMouse(to.x, to.y, true);
 		Contacts.Run(0.5f);
 		Assert.Equal("Release your finger.", t.sprText.text);
+
+		// In each step a jump that misses leaves a retry: a new press released early says Oops.
+		Ball.instance.rigidbody.isKinematic = true;
+		Host.SetMouse(to.x, to.y, false);
+		OopsAfterAMiss(t, node0);
+		JumpTo(node0, t.node1);
+		Program.Drag(t.node1, t.cols[0].transform.position); // step 1 done, on to step 2
+		Program.Drag(t.node1, t.cols[0].transform.position);
+		OopsAfterAMiss(t, t.node1);
+		JumpTo(t.node1, t.node2);
+		Assert.False(t.obstacle.active);
+		Program.Drag(t.node2, t.cols[0].transform.position);
+		OopsAfterAMiss(t, t.node2);
+	}
+
+	/// <summary>A press on a node, then the ball landing on another.</summary>
+	static void JumpTo(Node pressed, Node target)
+	{
+		Vector3 s = Host.ScreenPoint(pressed.transform.position);
+		Host.SetMouse(s.x, s.y, true);
+		Contacts.Step();
+		Ball.instance.transform.position = target.transform.position;
+		Contacts.Step();
+		Host.SetMouse(s.x, s.y, false);
+		Contacts.Step();
+	}
+
+	static void OopsAfterAMiss(NewTutorial t, Node node)
+	{
+		Contacts.Run(0.5f);
+		Assert.False(t.centerTip.active);
+		Play.Click(node.gameObject);
+		Contacts.Step();
+		Assert.True(t.centerTip.active);
+		Play.Click(t.cols[3].gameObject);
+		Contacts.Run(0.5f);
 	}
 
 	[Fact] // Job 8 and job 6's Help: Tutorial types seven tips with time frozen; a click finishes or advances; its exit restores the buttons

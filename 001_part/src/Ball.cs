@@ -273,12 +273,12 @@ public class Ball : MonoBehaviour {
 
         // Display animation
         tk2dSprite[] sprs = gameObject.GetComponentsInChildren<tk2dSprite>();
-        // c from 20 with c-- >= 0 gives 21 steps of 0.03 s, about 0.63 s of flashing; takeDamage
-        // blocks more damage meanwhile.
+        // c from 20 with c-- > 0 gives 20 steps of 0.03 s, about 0.6 s of flashing, ending on white;
+        // takeDamage blocks more damage meanwhile.
         int c = 20;
         bool t = true;
 
-        while (c-- >= 0)
+        while (c-- > 0)
         {
             if (t)
             {

@@ -69,7 +69,7 @@ public class CameraControl : MonoBehaviour {
     {
         // Waits a frame, then snaps to the ball instead of lerping.
         yield return 0;
-        myTrans.position = ballTrans.position + offset;
+        myTrans.position = Ball.instance.transform.position + offset;
         // Track zoom is 1.4 and roam zoom 5; UI is scaled by the ratio to keep its screen size.
         // These factors must stay inverse to those in ToggleRoamMode.
         Camera.main.orthographicSize = 1.4f;

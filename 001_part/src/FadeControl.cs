@@ -60,8 +60,10 @@ public class FadeControl : MonoBehaviour {
             transform.position = Camera.main.transform.position + Vector3.forward * 1.4f;
             // GUITexture positions are viewport fractions: (0.5, 0.5) is screen centre, 0.8 higher
             // up.
-            loading.transform.position = new Vector3(0.5f, 0.5f, 0);
-            loading1.transform.position = new Vector3(0.5f, 0.8f, 0);
+            if (loading)
+                loading.transform.position = new Vector3(0.5f, 0.5f, 0);
+            if (loading1)
+                loading1.transform.position = new Vector3(0.5f, 0.8f, 0);
             tm += RealTime.deltaTime;
             yield return 0;
         }
@@ -85,8 +87,10 @@ public class FadeControl : MonoBehaviour {
             }
 
             transform.position = Camera.main.transform.position + Vector3.forward * 1.4f;
-            loading.transform.position = new Vector3(0.5f, 0.5f, 0);
-            loading1.transform.position = new Vector3(0.5f, 0.8f, 0);
+            if (loading)
+                loading.transform.position = new Vector3(0.5f, 0.5f, 0);
+            if (loading1)
+                loading1.transform.position = new Vector3(0.5f, 0.8f, 0);
             tm += RealTime.deltaTime;
             yield return 0;
         }

@@ -47,11 +47,12 @@ public class GridManager : MonoBehaviour
             while (total < count)
             {
                 int i = 0;
-                // Stops at a destroyed object, and the outer loop then keeps yielding without
-                // moving on.
-                while (i < spawnCount && total < objs.Count && objs[total].gameObject != null)
+                // A destroyed object is passed over, so the objects after it are still switched.
+                while (i < spawnCount && total < objs.Count)
                 {
-                    objs[total++].gameObject.SetActiveRecursively(active);
+                    if (objs[total] != null)
+                        objs[total].gameObject.SetActiveRecursively(active);
+                    total++;
                     i++;
                 }
                 yield return 0;
@@ -63,9 +64,10 @@ public class GridManager : MonoBehaviour
     {
         if (sync)
         {
-            for (int i = 0; i < objs.Count && objs[i].gameObject != null; i++)
+            for (int i = 0; i < objs.Count; i++)
             {
-                objs[i].gameObject.SetActiveRecursively(active);
+                if (objs[i] != null)
+                    objs[i].gameObject.SetActiveRecursively(active);
             }
         }
         else
@@ -117,7 +119,6 @@ public class GridManager : MonoBehaviour
 
         float x = minx - gridx / 2;
         float y = maxy - gridy / 2;
-        int k = 0;
         for (int i = 0; i < row; i++)
         {
             // x moves one cell before the first use, so the first centre is minx + gridx / 2.
@@ -125,6 +126,7 @@ public class GridManager : MonoBehaviour
             y = maxy - gridy / 2;
             for (int j = 0; j < col; j++)
             {
+                int k = i + j * row;
                 grids[k] = new Grid();
                 grids[k].active = false;
                 grids[k].nc = nc;
@@ -133,7 +135,6 @@ public class GridManager : MonoBehaviour
                 grids[k].x = x;
                 grids[k].y = y;
                 y -= gridy;
-                k++;
             }
         }
 

@@ -25,7 +25,7 @@ public class InfiniteMode : MonoBehaviour {
 			float r = Mathf.Clamp01(time / maxtime);
 			// Despite the name, freq is the wait between spawns: 0.8 s at the start, down to 0.3 s
 			// at maxtime with the defaults.
-			float freq = 1.0f / (minFreq + r * (maxFreq - minFreq));
+			float freq = minFreq + r * (maxFreq - minFreq);
 			float speed = minSpeed + r * (maxSpeed - minSpeed);
 			Vector3 pos = spawnPoints[Random.Range(0, spawnPoints.Length)].position;
 			GameObject go = (GameObject) Instantiate(spawnObjects[Random.Range(0, spawnObjects.Length)], pos, Quaternion.identity);

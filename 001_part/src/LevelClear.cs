@@ -200,6 +200,8 @@ public class LevelClear : MonoBehaviour
 	
 	void OnContinue()
 	{
+		if(!valid)
+			return;
 		// In test mode all three buttons only close this screen and skip normal game flow.
 		if(Game.Instance.testMode)
 		{
@@ -212,6 +214,8 @@ public class LevelClear : MonoBehaviour
 	
 	void OnReplay()
 	{
+		if(!valid)
+			return;
 		if(Game.Instance.testMode)
 		{
 			Destroy(gameObject);
@@ -223,6 +227,8 @@ public class LevelClear : MonoBehaviour
 	
 	void OnMenu()
 	{
+		if(!valid)
+			return;
 		if(Game.Instance.testMode)
 		{
 			Destroy(gameObject);

@@ -59,24 +59,24 @@ public class NPCControl : MonoBehaviour {
 
         Vector3 p = waypoints[wp];
 
-        // Direction of the current leg, from the previous waypoint to the target; the modulo only
-        // wraps when wp is 0.
-        Vector3 w = waypoints[wp] - waypoints[(wp+waypoints.Length-1) % waypoints.Length];
+        // Direction of the current leg, from the previous waypoint (one step against d) to the target.
+        Vector3 w = waypoints[wp] - waypoints[wp - d];
 
         Vector3 newPos=  transform.position+ w.normalized*speed * Time.deltaTime;
         
         // A non-positive dot product means the next step would go past the target, so the object
-        // snaps to it and reverses.
+        // snaps to it, and reverses at the first and last waypoints.
         if(Vector3.Dot(p-newPos,w) <=0){
             transform.position = p - Vector3.forward * 0.1f;
             
-            d = -d;
             // Reversing d walks the list backwards from the end waypoint instead of wrapping
             // around.
+            if(wp + d < 0 || wp + d >= waypoints.Length){
+                d = -d;
+                Vector3 s = transform.localScale;
+                transform.localScale = new Vector3(-s.x,s.y,s.z);
+            }
             wp = wp + d;
-        
-            Vector3 s = transform.localScale;
-            transform.localScale = new Vector3(-s.x,s.y,s.z);
             
         }else{
             transform.position = newPos;

@@ -247,6 +247,8 @@ public class NewTutorial : MonoBehaviour {
                     if(!Input.GetMouseButton(0)){
                         sprText.transform.parent.gameObject.SetActiveRecursively(false);
                     }
+                    // A new press after a missed jump starts the drag again.
+                    if(Input.GetMouseButtonDown(0)) f = false;
                 }
                 
                 // Success is the ball reaching node1, not the release, so the ball must come to
@@ -365,6 +367,9 @@ public class NewTutorial : MonoBehaviour {
                         }
                     }
                     
+                }else if(Input.GetMouseButtonDown(0)){
+                    // A new press after a missed jump starts the drag again.
+                    f = false;
                 }
                 if(Vector3.Distance(Ball.instance.transform.position,node2.transform.position) < 0.5f){
                     succeed = true;
@@ -471,6 +476,9 @@ public class NewTutorial : MonoBehaviour {
                             break;
                         }
                     }
+                }else if(Input.GetMouseButtonDown(0)){
+                    // A new press after a missed jump starts the drag again.
+                    f = false;
                 }
                 if(Ball.instance.transform.position.x > 0.8f){
                     succeed = true;

@@ -102,7 +102,7 @@ public class Node : MonoBehaviour
 		if (type != NodeType.Combo && nodeType != type && spr) {
 			nodeType = type;
 			spr.spriteId = spr.collection.GetSpriteIdByName("node" + (int)nodeType);
-			width = spr.scale.x;
+			width = spr.GetBounds().extents.x;
 			if (nodeType == NodeType.Snap)
 				enableSnap = true;
 		}
@@ -176,7 +176,7 @@ public class Node : MonoBehaviour
 			// Ten steps of 0.05 s move smooth from smooth2 to smooth1 over about half a second.
 			var off = (cc.smooth1 - cc.smooth2) / n;
 			for (int i = 0; i < n; ++i) {
-				cc.smooth += off;
+				cc.smooth = Mathf.Min(cc.smooth + off, cc.smooth1);
 				yield return new WaitForSeconds(0.05f);
 			}
 		}

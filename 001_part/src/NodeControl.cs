@@ -57,6 +57,9 @@ public class NodeControl : MonoBehaviour {
 
 	void OnDisable () {
 		ReleaseAllNodes();
+		// A press that ends while disabled is never seen, so no slot stays holding.
+		foreach (var dp in draggingPoints)
+			dp.state = -1;
 	}
 
 	void Update () {	
@@ -148,6 +151,8 @@ public class NodeControl : MonoBehaviour {
 			}
 			print ("release leaked node");
 			activeNodes.Clear();
+			foreach (var dp in draggingPoints)
+				dp.state = -1;
 		}
 	}
 

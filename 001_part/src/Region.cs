@@ -60,6 +60,8 @@ public class Region : MonoBehaviour {
 			foreach (var t in objs) {
 				if (!t)
 					continue;
+				foreach (var node in t.GetComponentsInChildren<Node>())
+					nc.RemoveNode(node);
 				t.gameObject.SetActiveRecursively(false);
 			}
 		}
@@ -83,8 +85,7 @@ public class Region : MonoBehaviour {
 				}
 			} else {
 				if (t.gameObject.active) {
-					var node = t.GetComponent<Node>();
-					if (node)
+					foreach (var node in t.GetComponentsInChildren<Node>())
 						nc.RemoveNode(node);
 					
 					t.gameObject.SetActiveRecursively(false);
