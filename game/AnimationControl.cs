@@ -6,10 +6,10 @@ public class AnimationControl : MonoBehaviour {
     public string[] animNames;
     public float speed;
 	void Start () {
-        foreach (string tmp in animNames)
+        foreach (string animName in animNames)
         {
             // Each name must match a clip on this object's Animation, or this throws.
-            animation[tmp].speed = speed;
+            animation[animName].speed = speed;
         }
 	}
 	

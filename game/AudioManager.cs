@@ -124,8 +124,7 @@ public class AudioManager : MonoBehaviour
 		if(oldBg)
 			bg.mute = oldBg.mute;
 		
-		int seg = fade;
-		float vDelta = bgVolume / seg;
+		float vDelta = bgVolume / fade;
 
         // Runs fade - 1 steps; the final volume is set after the loop ends, so it is exact.
         for (int i = fade - 1; i > 0; i--)
@@ -305,20 +304,12 @@ public class AudioManager : MonoBehaviour
     /// </summary>
     public bool Mute(bool m)
     {
-        bool olda;
-        if (AudioListener.volume == 0)
-        {
-            olda = true;
-        }
-        else
-        {
-            olda = false;
-        }
+        bool wasMuted = AudioListener.volume == 0;
         if (m)
             AudioListener.volume = 0;
         else
             AudioListener.volume = 1;
         mute = m;
-        return olda;
+        return wasMuted;
     }
 }

@@ -276,11 +276,11 @@ public class Ball : MonoBehaviour {
         // c from 20 with c-- > 0 gives 20 steps of 0.03 s, about 0.6 s of flashing, ending on white;
         // takeDamage blocks more damage meanwhile.
         int c = 20;
-        bool t = true;
+        bool red = true;
 
         while (c-- > 0)
         {
-            if (t)
+            if (red)
             {
                 foreach (tk2dSprite spr in sprs)
                     spr.color = Color.red;
@@ -291,7 +291,7 @@ public class Ball : MonoBehaviour {
                 foreach (tk2dSprite spr in sprs)
                     spr.color = Color.white;
             }
-            t = !t;
+            red = !red;
             yield return new WaitForSeconds(0.03f);
         } 
    
@@ -407,7 +407,7 @@ public class Ball : MonoBehaviour {
             if (cp.priority > Game.instance.cpPriority) {
                 if (Game.Instance.FirstCheckpoint())
                     Game.Instance.StartCoroutine(ShowCheckpointTip());
-                GameObject go = (GameObject)Instantiate(checkpointAnim, col.transform.position + cp.flagOffset + new Vector3(0,0,2), Quaternion.identity);
+                Instantiate(checkpointAnim, col.transform.position + cp.flagOffset + new Vector3(0,0,2), Quaternion.identity);
                 Game.instance.cpPriority = cp.priority;
                 Game.instance.starsOnCheckpoint.Clear(); // Always replace it with a newer one.
                 Game.instance.starsOnCheckpoint.AddRange(Star.usedStars);

@@ -18,8 +18,6 @@ public class BounceNode : MonoBehaviour {
     IEnumerator Bounce()
     {
         bouncing = true;
-        int count = 22;
-        float speed = shakeSpeed;
         float initTime = Time.time;
         while (Time.time - initTime < 0.1f)
         {

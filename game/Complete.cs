@@ -26,8 +26,7 @@ public class Complete : MonoBehaviour {
     IEnumerator OnFadeOutComplete(int i)
     {
         Application.LoadLevel("empty");
-        AsyncOperation async = Application.LoadLevelAsync(1);
-        yield return async;
+        yield return Application.LoadLevelAsync(1);
         AudioManager.instance.PlayBgMusic(0);
     }
 

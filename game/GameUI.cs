@@ -313,7 +313,7 @@ public class GameUI : MonoBehaviour
 	{
 		print ("ToggleSound");
 		// Flips the sound setting; the stored pref is 0 for muted and 1 for sound on.
-		oldMute=oldMute?false:true;
+		oldMute=!oldMute;
 		if(oldMute)
 		{
 			PlayerPrefs.SetInt(Sound_Token,0);
@@ -342,7 +342,6 @@ public class GameUI : MonoBehaviour
 		if(Game.Instance.IsTutorialLevel())
 			return;
 		
-		Transform roamBtn=transform.Find("UISet/RoamBtn");
 		// ToggleRoamMode returns true on entering roam; time freezes and the other buttons stay
 		// disabled until it is left.
 		if(CameraControl.instance.ToggleRoamMode())

@@ -278,24 +278,24 @@ public class GridManager : MonoBehaviour
         int j = Mathf.Clamp((int)((maxy - v.y) / gridy), 0, col - 1);
         if (lastgridi != i || lastgridj != j)
         {
-            int[] grids2 = this.GetNearestGrids(i, j);
+            int[] newIds = GetNearestGrids(i, j);
             if (lastgridi >= 0)
             {
-                int[] grids1 = GetNearestGrids(lastgridi, lastgridj);
+                int[] oldIds = GetNearestGrids(lastgridi, lastgridj);
                 // Both the old and new neighbourhoods are updated: cells in both are first set
                 // inactive and then active again, so they keep their objects.
-                List<int> ids = new List<int>(grids2.Length + grids1.Length);
-                ids.AddRange(grids2);
-                ids.AddRange(grids1);
+                List<int> ids = new List<int>(newIds.Length + oldIds.Length);
+                ids.AddRange(newIds);
+                ids.AddRange(oldIds);
 
-                foreach (int id in grids1)
+                foreach (int id in oldIds)
                 {
                     // Indices above the array length are skipped.
                     if (id > grids.Length - 1)
                         continue;
                     grids[id].active = false;
                 }
-                foreach (int id in grids2)
+                foreach (int id in newIds)
                 {
                     if (id > grids.Length - 1)
                         continue;
@@ -310,7 +310,7 @@ public class GridManager : MonoBehaviour
             }
             else
             {
-                foreach (int id in grids2)
+                foreach (int id in newIds)
                 {
                     if (id > grids.Length - 1)
                         continue;

@@ -73,6 +73,6 @@ public class GuiManager : MonoBehaviour {
         if(camTrans == null){
             camTrans = Camera.main.transform;
         }
-        myTrans.position = camTrans.position + new Vector3(0f, 0f, 0f);
+        myTrans.position = camTrans.position;
     }
 }

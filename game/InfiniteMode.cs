@@ -20,18 +20,16 @@ public class InfiniteMode : MonoBehaviour {
 		Game.instance.gameMode = Game.GameMode.ArcadeMode;
 		ball = GameObject.Find ("Ball");
 		while(true){
-			float time = totaltime;
 			// r goes from 0 to 1 over maxtime seconds, then stays at 1.
-			float r = Mathf.Clamp01(time / maxtime);
-			// Despite the name, freq is the wait between spawns: 0.8 s at the start, down to 0.3 s
-			// at maxtime with the defaults.
-			float freq = minFreq + r * (maxFreq - minFreq);
+			float r = Mathf.Clamp01(totaltime / maxtime);
+			// The wait between spawns: 0.8 s at the start, down to 0.3 s at maxtime with the defaults.
+			float wait = minFreq + r * (maxFreq - minFreq);
 			float speed = minSpeed + r * (maxSpeed - minSpeed);
 			Vector3 pos = spawnPoints[Random.Range(0, spawnPoints.Length)].position;
 			GameObject go = (GameObject) Instantiate(spawnObjects[Random.Range(0, spawnObjects.Length)], pos, Quaternion.identity);
 			Translate t = go.AddComponent<Translate>();
 			t.speed = speed;
-			yield return new WaitForSeconds(freq);
+			yield return new WaitForSeconds(wait);
 		}
 	}
 

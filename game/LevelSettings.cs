@@ -21,7 +21,7 @@ public class LevelSettings : MonoBehaviour {
 		// Game.instance.
 		if(Game.instance == null)
 		{
-			GameObject obj = (GameObject)Instantiate(Resources.Load("GameManager", typeof(GameObject)));
+			Instantiate(Resources.Load("GameManager", typeof(GameObject)));
 		}
 	}
 	

@@ -72,8 +72,7 @@ public class MenuUI : MonoBehaviour {
     /// Toggles mute and saves the new state, e.g. muted becomes on and 1 is stored.
     /// </summary>
     void OnSound(){
-        bool on = !AudioManager.instance.mute;
-        on = !on ;
+        bool on = AudioManager.instance.mute;
         AudioManager.instance.Mute(!on);
         if(on){
             PlayerPrefs.SetInt(Sound_Token,1);

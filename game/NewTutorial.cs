@@ -85,11 +85,11 @@ public class NewTutorial : MonoBehaviour {
     /// </summary>
     void CenterTip(string text, bool hideother){
         centerTip.SetActiveRecursively(true);
-        tk2dTextMesh[] uitest = centerTip.GetComponentsInChildren<tk2dTextMesh>();
+        tk2dTextMesh[] labels = centerTip.GetComponentsInChildren<tk2dTextMesh>();
         
 
 
-        foreach(tk2dTextMesh label in uitest){
+        foreach(tk2dTextMesh label in labels){
             label.text = text;
             label.Commit();
         }	
@@ -210,8 +210,6 @@ public class NewTutorial : MonoBehaviour {
         
         NodeControl.instance.enabled = true;
         
-        // Set but never read after this point.
-        float height = node0.transform.position.y;
         bool f;
 
         while(true){

@@ -193,7 +193,7 @@ public class Node : MonoBehaviour
 		
 		AudioManager.instance.StopDragSound();
 		AudioManager.instance.PlayReleaseSound((int)nodeType);
-		bool first = true;
+		bool bounce = true;
 		if (enableSnap) {
 			Ray ray = new Ray();
 			ray.origin = camTransform.position;
@@ -204,13 +204,13 @@ public class Node : MonoBehaviour
 			if (Physics.Raycast (ray, out hitInfo, 200, mask)) {
 				originPos = hitInfo.transform.position;
 				originPos.z = 0;
-				first = false;
+				bounce = false;
 			}
 		}
 
 		// No bounce when a snap target was hit; otherwise the ball is kicked only when it lies
 		// within maxTranslation of the node.
-		if (first && Ball.instance != null && Vector3.Distance(Ball.instance.rigidbody.position, myTransform.position) < maxTranslation) {
+		if (bounce && Ball.instance != null && Vector3.Distance(Ball.instance.rigidbody.position, myTransform.position) < maxTranslation) {
 			var force = (originPos - myTransform.position) * bounceForce;
 			// The impulse is applied only if it pushes the ball away from the node, never toward
 			// it.

@@ -66,8 +66,7 @@ public class NodeControl : MonoBehaviour {
 		if (Game.Instance.editMode)
 			return;
 
-		int touchCount = 0;
-		touchCount = Input.touchCount;
+		int touchCount = Input.touchCount;
 		for (int i = 0; i < touchCount; ++i) {
 			var t = Input.GetTouch(i);		
 			var p = new Vector3(t.position.x, t.position.y, 0);
@@ -105,8 +104,7 @@ public class NodeControl : MonoBehaviour {
 			}
 		}
 
-		foreach (var dragPoint in draggingPoints) {
-			var p = dragPoint;
+		foreach (var p in draggingPoints) {
 			if (p.state != 0)
 				continue;
 

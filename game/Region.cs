@@ -3,14 +3,13 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// Activates level objects within radius only while the ball is near. Despite its name,
-/// camTransform follows the ball.
+/// Activates level objects within radius only while the ball is near.
 /// </summary>
 public class Region : MonoBehaviour {
 	
 	public float radius = 3;
 	List<Transform> objs = new List<Transform>(20);
-	Transform camTransform;
+	Transform ballTransform;
 	Transform myTransform;
 	NodeControl nc;
 	float dist = 5.5f;
@@ -18,7 +17,7 @@ public class Region : MonoBehaviour {
 	static float sqrScreenWidth = -1;
 	IEnumerator Start () {
 		GameObject ball = GameObject.Find("Ball");
-		camTransform = ball.transform;
+		ballTransform = ball.transform;
 		myTransform = transform;
 		GameObject level = GameObject.Find("Level");
 		nc = level.GetComponent<NodeControl>();
@@ -49,10 +48,10 @@ public class Region : MonoBehaviour {
 		CheckSpawn();
 	}
 	void Update () {
-		if (!camTransform)
+		if (!ballTransform)
 			return;
 
-		if ((camTransform.position-myTransform.position).sqrMagnitude < dist) {
+		if ((ballTransform.position-myTransform.position).sqrMagnitude < dist) {
 			visible = true;
 			CheckSpawn();
 		} else if (visible) {
@@ -72,7 +71,7 @@ public class Region : MonoBehaviour {
 		foreach (var t in objs) {
 			if (!t)
 				continue;
-			if ((t.position - camTransform.position).sqrMagnitude < sqrScreenWidth) {
+			if ((t.position - ballTransform.position).sqrMagnitude < sqrScreenWidth) {
 				if (!t.gameObject.active) {
 					t.gameObject.SetActiveRecursively(true);
 					// Nodes are registered again on activation and removed on deactivation, so

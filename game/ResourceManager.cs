@@ -22,8 +22,7 @@ public class ResourceManager : MonoBehaviour {
 
 	public Texture2D GetBgTex (int i) {
 		// Only four backgrounds exist, and they cycle: bg0 to bg3.
-		var tex = Resources.Load("BgTex/bg" + i % 4, typeof(Texture2D)) as Texture2D;
-		return tex;
+		return Resources.Load("BgTex/bg" + i % 4, typeof(Texture2D)) as Texture2D;
 	}
 
 	void LateUpdate () {	//	fake background, dont move;
