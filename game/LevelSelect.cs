@@ -81,7 +81,7 @@ public class LevelSelect : MonoBehaviour
 	{
 		if(Game.instance == null)
 		{
-			GameObject obj = (GameObject)Instantiate(Resources.Load("GameManager", typeof(GameObject)));
+			Instantiate(Resources.Load("GameManager", typeof(GameObject)));
 		}
 
         for (int i = 0; i < bgTexs.Length; ++i)
@@ -111,8 +111,6 @@ public class LevelSelect : MonoBehaviour
                     LevelButton obj = (LevelButton)Instantiate(levelButton, transform.position + pos, transform.rotation);
 
                     obj.transform.parent = transform;
-
-                    tk2dSprite sprite = obj.GetComponent<tk2dSprite>();
 
                     pos.x += pitchx + buttonSize;
 
@@ -242,8 +240,8 @@ public class LevelSelect : MonoBehaviour
         {
             curi = i;
             curj = j;
-            bgMat1.SetTexture("_MainTex", bgTexs[i % 4]);
-            bgMat1.SetTexture("_SecondTex", bgTexs[j % 4]);
+            bgMat1.SetTexture("_MainTex", bgTexs[i % bgTexs.Length]);
+            bgMat1.SetTexture("_SecondTex", bgTexs[j % bgTexs.Length]);
         }
         if (Mathf.Abs(a - cura) > 0.001f)
         {

@@ -24,8 +24,8 @@ public class Tutorial : MonoBehaviour {
 	// Use this for initialization
 	void Awake () {
 		// The clips "anim1".."anim7" must exist on anim; slot i-1 holds "anim"+i.
-		animStates = new AnimationState[7];
-		for(int i = 1; i <= 7; i++)
+		animStates = new AnimationState[tips.Length];
+		for(int i = 1; i <= tips.Length; i++)
 		{
 			animStates[i-1] = anim["anim"+i];
 			animStates[i-1].speed = speed;
@@ -50,13 +50,13 @@ public class Tutorial : MonoBehaviour {
 
 	void NextStep()
 	{
-		// Index 7 is the closing message; past it, clicks do nothing.
-		if(curIndex >= 7) return;
+		// Index tips.Length is the closing message; past it, clicks do nothing.
+		if(curIndex >= tips.Length) return;
 		if(curIndex >= 0)
 			animStates[curIndex].enabled = false;
 		++curIndex;
 		anim.gameObject.SetActiveRecursively(false);
-		if(curIndex >= 7)
+		if(curIndex >= tips.Length)
 		{
 			text.Typing("You can relaunch the tutorial \nthrough pause menu. \nHave fun!");
 			return;
@@ -76,7 +76,7 @@ public class Tutorial : MonoBehaviour {
 	/// </summary>
 	void TypingComplete()
 	{
-		if(curIndex >= 7)
+		if(curIndex >= tips.Length)
 		{
 			StartCoroutine(DelayExit());
 		}else
@@ -114,7 +114,7 @@ public class Tutorial : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if(curIndex < 7 && animStates[curIndex].enabled)
+		if(curIndex < tips.Length && animStates[curIndex].enabled)
 		{
 			// With speed 1 and 2 s elapsed since the step began, the clip time is 2.
 			animStates[curIndex].time = (Time.realtimeSinceStartup-tm)*speed;
