@@ -4,7 +4,7 @@ using Xunit;
 
 public class ElementTests : SceneTest
 {
-	[Fact] // Job 7: BounceNode kicks the ball away, once per squash
+	[Fact] // BounceNode kicks the ball away, once per squash
 	public void BounceNodeKicksTheBallAwayOncePerSquash()
 	{
 		Play.Level(1);
@@ -22,7 +22,7 @@ public class ElementTests : SceneTest
 		Assert.InRange(ball.velocity.magnitude, 2.5f, 3.5f);
 	}
 
-	[Fact] // Job 7: Speedup sets the ball's velocity and shows a trail
+	[Fact] // Speedup sets the ball's velocity and shows a trail
 	public void SpeedupSetsTheVelocityAndShowsATrail()
 	{
 		Play.Level(1);
@@ -35,7 +35,7 @@ public class ElementTests : SceneTest
 		Assert.True(Ball.instance.transform.Find("Trail(Clone)"));
 	}
 
-	[Fact] // Job 7: FadeLink lets the ball through only below half alpha
+	[Fact] // FadeLink lets the ball through only below half alpha
 	public void FadeLinkIgnoresTheBallOnlyBelowHalfAlpha()
 	{
 		Play.Level(1);
@@ -56,7 +56,7 @@ public class ElementTests : SceneTest
 		Assert.True(sawIgnored && sawSolid);
 	}
 
-	[Fact] // Job 7 and PlatformController: a one-way link lets the ball through from below; collision returns 0.1 s after exit unless re-entered
+	[Fact] // PlatformController: a one-way link lets the ball through from below; collision returns 0.1 s after exit unless re-entered
 	public void OneWayLinkLetsTheBallThroughFromBelow()
 	{
 		Play.Level(1);
@@ -79,7 +79,7 @@ public class ElementTests : SceneTest
 		Assert.False(Physics.IsIgnored(link.collider, ball.collider));
 	}
 
-	[Fact] // Job 7: RotateButton toggles the rotating crosses and their sound
+	[Fact] // RotateButton toggles the rotating crosses and their sound
 	public void RotateButtonTogglesTheCrossesAndTheirSound()
 	{
 		Play.Level(1);
@@ -104,7 +104,7 @@ public class ElementTests : SceneTest
 		Assert.Equal(z, cross.transform.rotation.eulerAngles.z);
 	}
 
-	[Fact] // Job 7: NPCControl patrols through all its nodes and turns only at the first and last
+	[Fact] // NPCControl patrols through all its nodes and turns only at the first and last
 	public void NpcPatrolsAndTurnsAtTheLastWaypoint()
 	{
 		Play.Level(1);
@@ -150,7 +150,7 @@ public class ElementTests : SceneTest
 		return offsets;
 	}
 
-	[Fact] // Job 7: StarSpawner lays stars on a parabola, a circle or a line
+	[Fact] // StarSpawner lays stars on a parabola, a circle or a line
 	public void StarSpawnerLaysStarsOnThreeShapes()
 	{
 		Play.Level(1);
@@ -174,7 +174,7 @@ public class ElementTests : SceneTest
 		return n;
 	}
 
-	[Fact] // Job 7: node types: fixed, move, snap onto layer 13, combo
+	[Fact] // node types: fixed, move, snap onto layer 13, combo
 	public void NodeTypesBehaveAsNodeSays()
 	{
 		Play.Level(1);
@@ -200,7 +200,7 @@ public class ElementTests : SceneTest
 		Assert.True(combo.transform.position.y < 0.7f);
 	}
 
-	[Fact] // Job 7: GridManager keeps on the cells around the camera, corners and edges included
+	[Fact] // GridManager keeps on the cells around the camera, corners and edges included
 	public void GridManagerSwitchesCellsAroundTheCamera()
 	{
 		Play.Level(1);
@@ -229,7 +229,7 @@ public class ElementTests : SceneTest
 		Assert.False(after.active);
 	}
 
-	[Fact] // Job 7: Region switches its objects on when the ball comes near and off when it leaves
+	[Fact] // Region switches its objects on when the ball comes near and off when it leaves
 	public void RegionSwitchesItsObjectsByTheBallsDistance()
 	{
 		Play.Level(1);

@@ -5,7 +5,7 @@ public class LevelTests : SceneTest
 {
 	static Star[] Stars() { return Host.Objects().FindAll(o => o.GetComponent<Star>()).ConvertAll(o => o.GetComponent<Star>()).ToArray(); }
 
-	[Fact] // Job 4: play a level
+	[Fact] // play a level
 	public void DraggedNodeKicksTheBallStarsCountOnceAndTheBallRespawnsOnTheCheckpoint()
 	{
 		Play.Level(1);
@@ -43,7 +43,7 @@ public class LevelTests : SceneTest
 		Assert.False(Ball.instance.rigidbody.isKinematic);
 	}
 
-	[Fact] // Job 4: a node follows a touch as it follows the mouse, and kicks the ball on release
+	[Fact] // a node follows a touch as it follows the mouse, and kicks the ball on release
 	public void ANodeFollowsATouchAndKicksOnRelease()
 	{
 		Play.Level(1);
@@ -137,7 +137,7 @@ public class LevelTests : SceneTest
 		return GameObject.Find("LevelClear").GetComponent<LevelClear>();
 	}
 
-	[Fact] // Job 5: level results
+	[Fact] // level results
 	public void VictoryShowsTheResultsSavesAndContinueLoadsTheNextLevel()
 	{
 		Play.Level(1);
@@ -161,7 +161,7 @@ public class LevelTests : SceneTest
 		Assert.Equal(2, Game.instance.level);
 	}
 
-	[Fact] // Job 5: Replay restarts the level; Menu exits to the level select on its page
+	[Fact] // Replay restarts the level; Menu exits to the level select on its page
 	public void ReplayRestartsAndMenuExitsToTheLevelsPage()
 	{
 		Play.Level(11);
@@ -181,7 +181,7 @@ public class LevelTests : SceneTest
 		Assert.Equal(1, LevelSelect.instance.curPage);
 	}
 
-	[Fact] // Job 11: level design test mode
+	[Fact] // level design test mode
 	public void TestModeSendsTheBallBackAndEditModeIgnoresInputAndContacts()
 	{
 		Play.Level(1);

@@ -3,7 +3,7 @@ using Xunit;
 
 public class MenuTests : SceneTest
 {
-	[Fact] // Job 1: main menu
+	[Fact] // main menu
 	public void MenuShowsAfterTheLogoOnceSavesSoundAndPlays()
 	{
 		Scenes.Start();
@@ -30,7 +30,7 @@ public class MenuTests : SceneTest
 		Assert.Equal(Scenes.LevelSelection, Application.loadedLevel);
 	}
 
-	[Fact] // Job 2: title screen
+	[Fact] // title screen
 	public void TitlePlayLoadsChapterSelection()
 	{
 		Scenes.Start();
@@ -48,7 +48,7 @@ public class MenuTests : SceneTest
 		return LevelSelect.instance.GetComponentsInChildren<LevelButton>();
 	}
 
-	[Fact] // Job 3: level select
+	[Fact] // level select
 	public void LevelSelectLocksOffersUnlockAndStartsALevel()
 	{
 		LevelButton[] buttons = LevelSelectShown();
@@ -76,7 +76,7 @@ public class MenuTests : SceneTest
 		Assert.Equal(0, Game.instance.level);
 	}
 
-	[Fact] // Job 3: arrows, page backgrounds and exit
+	[Fact] // arrows, page backgrounds and exit
 	public void ArrowsFlipPagesAndBlendBackgroundsAndExitGoesToMenu()
 	{
 		LevelButton[] buttons = LevelSelectShown();
@@ -126,7 +126,7 @@ public class MenuTests : SceneTest
 		Assert.Equal(-4, LevelSelect.instance.transform.position.x, 1);
 	}
 
-	[Fact] // Job 10: completion scene
+	[Fact] // completion scene
 	public void CompletionTapFadesToTheLastLevelSelectPage()
 	{
 		Scenes.Start();

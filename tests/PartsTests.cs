@@ -4,7 +4,7 @@ using Xunit;
 
 public class PartsTests : SceneTest
 {
-	[Fact] // Job 9: arcade mode
+	[Fact] // arcade mode
 	public void ArcadeSpawnsFasterFallingObjectsAndEndsWhenTheBallIsGone()
 	{
 		Scenes.Start();
@@ -31,7 +31,7 @@ public class PartsTests : SceneTest
 		Assert.Equal(Scenes.Title, Application.loadedLevel);
 	}
 
-	[Fact] // Job 12: FPS label, RealTime delta, AdjustResolution, resolution override
+	[Fact] // FPS label, RealTime delta, AdjustResolution, resolution override
 	public void FpsRealTimeAdjustResolutionAndResolutionOverride()
 	{
 		Scenes.Start();
@@ -60,7 +60,7 @@ public class PartsTests : SceneTest
 		Assert.False(o.Match(640, 960));
 	}
 
-	[Fact] // Job 12: AnimationControl, PrefabSpawner, Transition, Explode; TTSQueueMode's two values
+	[Fact] // AnimationControl, PrefabSpawner, Transition, Explode; TTSQueueMode's two values
 	public void AnimationControlPrefabSpawnerTransitionAndExplode()
 	{
 		Scenes.Start();

@@ -3,7 +3,7 @@ using Xunit;
 
 public class TutorialTests : SceneTest
 {
-	[Fact] // Job 8: NewTutorial guides the first level
+	[Fact] // NewTutorial guides the first level
 	public void NewTutorialWelcomesTipsSaysOopsOnAnEarlyReleaseAndRetries()
 	{
 		Play.Level(0);
@@ -70,7 +70,7 @@ public class TutorialTests : SceneTest
 		Contacts.Run(0.5f);
 	}
 
-	[Fact] // Job 8 and job 6's Help: Tutorial types seven tips with time frozen; a click finishes or advances; its exit restores the buttons
+	[Fact] // Tutorial types seven tips with time frozen; a click finishes or advances; its exit restores the buttons
 	public void HelpStartsTheTutorialWhichTypesSevenTipsAndExits()
 	{
 		Play.Level(1);
@@ -122,7 +122,7 @@ public class TutorialTests : SceneTest
 		Assert.Equal("ABCDEF", go.GetComponent<tk2dTextMesh>().text);
 	}
 
-	[Fact] // Job 8: SimpleTutorial loops its demo drags
+	[Fact] // SimpleTutorial loops its demo drags
 	public void SimpleTutorialLoopsItsDemoDrags()
 	{
 		Play.Level(1);
@@ -166,7 +166,7 @@ public class TutorialTests : SceneTest
 		for (int f = 0; f < 3; f++) tut.thumbAnim.anim.clips[0].frames[f] = new tk2dSpriteAnimationFrame { spriteId = tut.thumbAnim.GetSpriteIdByName("thumb" + f) };
 	}
 
-	[Fact] // Job 8: TipTrigger shows its tip once when entered
+	[Fact] // TipTrigger shows its tip once when entered
 	public void TipTriggerShowsItsTipOnceWhenEntered()
 	{
 		Play.Level(1);

@@ -3,7 +3,7 @@ using Xunit;
 
 public class UiTests : SceneTest
 {
-	[Fact] // Job 6: in-game UI, pause and resume, sound, exit
+	[Fact] // in-game UI, pause and resume, sound, exit
 	public void PauseFreezesAndMutesResumeRestoresAndExitGoesToTheLevelSelect()
 	{
 		Play.Level(11);
@@ -35,7 +35,7 @@ public class UiTests : SceneTest
 		Assert.Equal(0, AudioListener.volume);
 	}
 
-	[Fact] // Job 6: restart, and restart from the checkpoint
+	[Fact] // restart, and restart from the checkpoint
 	public void RestartReloadsTheLevelAndCheckpointRestartRespawns()
 	{
 		Play.Level(1);
@@ -58,7 +58,7 @@ public class UiTests : SceneTest
 		Assert.Equal(new Vector3(0, 0.15f, 0), Ball.instance.transform.position);
 	}
 
-	[Fact] // Job 6: skip, and the purchase prompt when none are left
+	[Fact] // skip, and the purchase prompt when none are left
 	public void SkipLoadsTheNextLevelAndWithNoneLeftOffersUnpaidPurchases()
 	{
 		Play.Level(1);
@@ -88,7 +88,7 @@ public class UiTests : SceneTest
 		Assert.Equal(1, Time.timeScale);
 	}
 
-	[Fact] // Job 6: roam
+	[Fact] // roam
 	public void RoamZoomsOutWithTheOtherButtonsOffAndBack()
 	{
 		Play.Level(1);
@@ -119,7 +119,7 @@ public class UiTests : SceneTest
 		Assert.False(ui.pauseAnim.active);
 	}
 
-	[Fact] // Job 6: pause, skip and roam are refused on the tutorial level and during a level change
+	[Fact] // pause, skip and roam are refused on the tutorial level and during a level change
 	public void PauseSkipAndRoamAreRefusedOnTheTutorialLevelAndDuringALevelChange()
 	{
 		Play.Level(0);
